@@ -556,6 +556,13 @@ public class GameController : MonoBehaviour {
     {
         UpdateTimeScore();
 
+        // Each time the spawn delay runs out a bot is made and the delay starts again.
+        if ((_t -= Time.deltaTime) < 0)
+        {
+            MakeBot();
+            _t = botAddDelay;
+        }
+
         if (delay)
         {
             // Unscaled time keeps this countdown running while the game is frozen at timeScale 0.

@@ -20,6 +20,8 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
+        public override bool Equals(object o) { return base.Equals(o); }
+        public override int GetHashCode() { return base.GetHashCode(); }
 
         internal Object Clone() { return (Object)MemberwiseClone(); }
 

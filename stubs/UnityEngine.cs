@@ -186,7 +186,6 @@ namespace UnityEngine
         public string tag { get { return gameObject.tag; } }
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-        public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
 
         internal object Call(string method, params object[] args)
         {
@@ -397,7 +396,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform { LinuxPlayer, Android }
 
-    public enum SystemLanguage { English, Russian, Ukrainian, German, French, Spanish, Unknown }
+    public enum SystemLanguage { English, Russian, Ukrainian, German, French, Spanish }
 
     public static class Application
     {
@@ -485,6 +484,5 @@ namespace UnityEngine
         Dictionary<int, int> ints = new Dictionary<int, int>();
         public static int StringToHash(string name) { return name.GetHashCode(); }
         public void SetInteger(int id, int value) { ints[id] = value; }
-        public int GetInteger(int id) { int v; ints.TryGetValue(id, out v); return v; }
     }
 }

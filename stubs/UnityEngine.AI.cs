@@ -1,5 +1,6 @@
-// Stand-in for Unity's navigation (UnityEngine.AI): the whole level counts as walkable, and the
-// agent walks its object straight towards its destination at its speed unless stopped.
+// Stand-in for Unity's navigation (UnityEngine.AI): the whole level counts as walkable unless
+// isOnNavMesh is set false, and the agent walks its object straight towards its destination at
+// its speed unless stopped.
 namespace UnityEngine.AI
 {
     public class NavMeshAgent : Behaviour
@@ -7,7 +8,7 @@ namespace UnityEngine.AI
         public float speed = 3.5f;
         public Vector3 destination;
         public bool isStopped, hasPath;
-        public bool isOnNavMesh { get { return true; } }
+        public bool isOnNavMesh = true;
 
         public bool SetDestination(Vector3 target)
         {

@@ -214,7 +214,7 @@ public class GameTests
         Play();
         gc.SetPause(false);
         gc.DelayedAds(5f);
-        Level.Wait(0.9f);
+        Level.Wait(4.9f);
         Assert.False(gc.ShowTheseButtonsAfterTime[0].activeSelf);
         Level.Wait(0.2f);
         Assert.True(gc.ShowTheseButtonsAfterTime[0].activeSelf);
@@ -249,6 +249,11 @@ public class GameTests
         Level.Wait(10f);
         Assert.Equal(2, Object.FindObjectsOfType<BotController>().Length);
         Assert.Equal(2, gc.botNum);
+        first.state = BotController.BotState.RunToPlayer;
+        first.GetComponent<NavMeshAgent>().isOnNavMesh = false;
+        Level.Wait(0.05f);
+        Assert.True(first == null);
+        Assert.Equal(1, gc.botNum);
     }
 
     [Fact]

@@ -168,7 +168,10 @@ public class BotController : MonoBehaviour
                     }
                     else
                     {
-                        // A bot that has left the NavMesh cannot path, so it is removed.
+                        // A bot that has left the NavMesh cannot path, so it is removed and
+                        // counted off like a dead one.
+                        LevelController.instance.BotDies(this.gameObject);
+                        gm.botNum--;
                         Destroy(this.gameObject);
                     }
                 }

@@ -165,7 +165,7 @@ public class GameController : MonoBehaviour {
     public void DelayedAds(float time)
     { 
         delay = true;
-        delayTime = 1.0f; 
+        delayTime = time; 
     }
 
     public void CloseSuperRewardPanel()

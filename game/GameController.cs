@@ -114,7 +114,7 @@ public class GameController : MonoBehaviour {
 
     public void EarnScoreForKill(KillType killType) //0=nozh ili katana; 1-pistol
     {
-        if (((int)(killType) == 0))
+        if (killType == KillType.melee)
         {
             Score += 10;
             ScoreInThisRun += 10;
@@ -591,7 +591,7 @@ public class GameController : MonoBehaviour {
             // around the player at the same height.
             float D = Random.Range(0.0f, 360f);
             Vector3 pos = new Vector3(radius * Mathf.Cos(D), 0.0f, radius * Mathf.Sin(D));
-            Instantiate(bot[Random.Range(0, bot.Length)], ((player.position) + pos), Quaternion.Euler(new Vector3(0, Random.Range(0, 360), 0)));
+            Instantiate(bot[Random.Range(0, bot.Length)], player.position + pos, Quaternion.Euler(new Vector3(0, Random.Range(0, 360), 0)));
         }
     }
 

@@ -9,7 +9,7 @@ using UnityEngine.AI;
 public class BotController : MonoBehaviour
 {
     Transform player;
-    Vector3 p_dv;
+    Vector3 playerOffset;
     NavMeshAgent agent;
 
     public enum BotState
@@ -46,7 +46,7 @@ public class BotController : MonoBehaviour
        
         player = GameObject.Find("FPSController").transform;
         agent = GetComponent<NavMeshAgent>();
-        p_dv = Vector3.zero;
+        playerOffset = Vector3.zero;
     }
 
     /// <summary>
@@ -151,7 +151,7 @@ public class BotController : MonoBehaviour
         float range = 3f;
         // Each axis gets a random offset of up to ±3 m, for example (-1.5, 0, 2.4). This spreads
         // out where bots head around the player.
-        p_dv = new Vector3(UnityEngine.Random.Range(-1f, 1f) * range, 0f, UnityEngine.Random.Range(-1f, 1f) * range);
+        playerOffset = new Vector3(UnityEngine.Random.Range(-1f, 1f) * range, 0f, UnityEngine.Random.Range(-1f, 1f) * range);
     }
 
     void StateManager()
@@ -164,7 +164,7 @@ public class BotController : MonoBehaviour
                 {
                     if (agent.isOnNavMesh)
                     {
-                        agent.SetDestination(player.position + p_dv);
+                        agent.SetDestination(player.position + playerOffset);
                     }
                     else
                     {
@@ -319,8 +319,8 @@ public class BotController : MonoBehaviour
         // Range(0, 5) gives 0 to 4, so the scream plays 3 times in 5.
         if (UnityEngine.Random.Range(0, 5) > 1)
         {
-            GameObject sss = Instantiate(sndDeath, this.transform.position, Quaternion.Euler(Vector3.zero));
-            sss.GetComponent<AudioSource>().volume = LANRIDORScripts.MenuManager.soundValue;
+            GameObject deathSound = Instantiate(sndDeath, this.transform.position, Quaternion.Euler(Vector3.zero));
+            deathSound.GetComponent<AudioSource>().volume = LANRIDORScripts.MenuManager.soundValue;
             UnityEngine.Debug.LogError("ddddddddiiiiiiiiiiiiiiiieeee scream");
         }
         if (weapons.isUnarmed == false && weapons.currentWeaponId != 20)

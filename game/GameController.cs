@@ -50,7 +50,7 @@ public class GameController : MonoBehaviour {
 
     public int botMax;
     public int botNum;
-    float _t;
+    float botAddTimer;
     public bool MakeBotArroundPlayer;
     public float botAddDelay;
     public float radius;
@@ -249,7 +249,7 @@ public class GameController : MonoBehaviour {
 
         // When bots spawn around the player, the first spawn waits a full delay.
         if (MakeBotArroundPlayer)
-            _t = botAddDelay;
+            botAddTimer = botAddDelay;
 
 
         Score = PlayerPrefs.GetInt("money", 0);
@@ -513,7 +513,7 @@ public class GameController : MonoBehaviour {
     /// The flag means "running": true sets timeScale to 1 and shows the joysticks, false freezes
     /// time and hides them.
     /// </summary>
-    public void SetPause(bool on)
+    public void SetPause(bool running)
     {
         GameObject[] p = GameObject.FindGameObjectsWithTag("Player");
         foreach (GameObject g in p)
@@ -521,10 +521,10 @@ public class GameController : MonoBehaviour {
             // Only players still alive are toggled, so a dead player stays inactive when play
             // resumes. Every Player-tagged object needs a Player component.
             if (g.GetComponent<Player>().health>0)
-            g.GetComponent<Player>().SetActive(on);
+            g.GetComponent<Player>().SetActive(running);
         }
 
-        if (on)
+        if (running)
         {
             Time.timeScale = 1.0f;
             ShowJOY();
@@ -557,10 +557,10 @@ public class GameController : MonoBehaviour {
         UpdateTimeScore();
 
         // Each time the spawn delay runs out a bot is made and the delay starts again.
-        if ((_t -= Time.deltaTime) < 0)
+        if ((botAddTimer -= Time.deltaTime) < 0)
         {
             MakeBot();
-            _t = botAddDelay;
+            botAddTimer = botAddDelay;
         }
 
         if (delay)
@@ -589,8 +589,8 @@ public class GameController : MonoBehaviour {
         {
             // Mathf.Cos and Sin take radians. Any angle gives a point on the circle of that radius
             // around the player at the same height.
-            float D = Random.Range(0.0f, 360f);
-            Vector3 pos = new Vector3(radius * Mathf.Cos(D), 0.0f, radius * Mathf.Sin(D));
+            float angle = Random.Range(0.0f, 360f);
+            Vector3 pos = new Vector3(radius * Mathf.Cos(angle), 0.0f, radius * Mathf.Sin(angle));
             Instantiate(bot[Random.Range(0, bot.Length)], player.position + pos, Quaternion.Euler(new Vector3(0, Random.Range(0, 360), 0)));
         }
     }
